@@ -92,6 +92,7 @@ public class NetworkManager : MonoBehaviour
 	
 	private void SpawnPlayer()
 	{
+		Network.Instantiate(playerPrefab, transform.position, Quaternion.identity, 0);
 	}
 	
 }
