@@ -84,7 +84,7 @@ public static class Program {
 		Input.touches = new Touch[0];
 		Input.click = null;
 		try {
-			if (p[0] == "touch") Input.touches = Enumerable.Range(0, p.Length / 3).Select(i => new Touch { phase = Enum.Parse<TouchPhase>(p[3 * i + 1]), position = new Vector2(float.Parse(p[3 * i + 2]), float.Parse(p[3 * i + 3])) }).ToArray();
+			if (p[0] == "touch") Input.touches = Enumerable.Range(0, p.Length / 3).Select(i => new Touch { phase = Enum.Parse<TouchPhase>(p[3 * i + 1].Split(':')[0]), fingerId = int.Parse((p[3 * i + 1] + ":" + i).Split(':')[1]), position = new Vector2(float.Parse(p[3 * i + 2]), float.Parse(p[3 * i + 3])) }).ToArray();
 			if (p[0] == "click") Input.click = new Vector2(float.Parse(p[1]), float.Parse(p[2]));
 			if (p[0] == "collide") Find(p[1]).SendMessage("OnCollisionEnter", new Collision { transform = Find(p[2]).transform });
 			if (p[0] == "show") {

@@ -23,6 +23,7 @@ namespace UnityEngine {
 	public enum TouchPhase { Began, Moved, Stationary, Ended }
 	public struct Touch {
 		public TouchPhase phase;
+		public int fingerId;
 		public Vector2 position;
 	}
 	public static class Input {

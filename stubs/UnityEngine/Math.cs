@@ -7,7 +7,6 @@ namespace UnityEngine {
 		public float magnitude => MathF.Sqrt(x * x + y * y);
 		public Vector2 normalized => magnitude > 0 ? new Vector2(x / magnitude, y / magnitude) : zero;
 		public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y);
-		public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 	}
 
 	public record struct Vector3(float x, float y, float z) {

@@ -10,7 +10,8 @@ using System.Threading;
 
 namespace UnityEngine {
 	public class RPC : Attribute { }
-	public enum RPCMode { OthersBuffered }
+	public enum RPCMode { Others }
+	public enum MasterServerEvent { HostListReceived }
 	public struct NetworkPlayer {
 		internal int number;
 		public string ipAddress;
@@ -99,10 +100,9 @@ namespace UnityEngine {
 		internal static void Send(string line) {
 			if (isServer) Relay(line, null);
 			else if (isClient) server.WriteLine(line);
-			else Debug.Log("No connection: " + line + " not sent");
 		}
 		static void Relay(string line, StreamWriter from) {
-			buffer.Add(line);
+			if (line[0] == 'I') buffer.Add(line);
 			foreach (StreamWriter w in peers) if (w != from) {
 				try { w.WriteLine(line); }
 				catch (IOException) { }
@@ -123,6 +123,7 @@ namespace UnityEngine {
 		}
 		public static void RequestHostList(string gameTypeName) {
 			hosts = Directory.GetFiles(folder, gameTypeName + ".*").Select(File.ReadAllLines).Select(l => new HostData { gameName = l[0], ip = l[1], port = int.Parse(l[2]) }).ToArray();
+			Engine.Broadcast("OnMasterServerEvent", MasterServerEvent.HostListReceived);
 		}
 		public static HostData[] PollHostList() => hosts;
 	}

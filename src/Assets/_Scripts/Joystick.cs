@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class Joystick : MonoBehaviour {
 
@@ -69,7 +70,7 @@ public class Joystick : MonoBehaviour {
 				
 				if(leftTouch.x < 0.5f){
 						
-					idRight = i;
+					idRight = Input.touches[i].fingerId;
 					inRightTouch = true;
 					rightBound.position = gameCamera.camera.ScreenToWorldPoint(new Vector3(Input.touches[i].position.x, Input.touches[i].position.y, 10));
 					touchPositionRight = Input.touches[i].position;
@@ -77,9 +78,7 @@ public class Joystick : MonoBehaviour {
 			}
 			
 			if(Input.touches[i].phase == TouchPhase.Ended){
-				Vector3 leftTouch = new Vector3(Input.touches[i].position.x / Screen.width, Input.touches[i].position.y / Screen.height);
-
-				if(leftTouch.x < 0.5f){
+				if(idRight == Input.touches[i].fingerId){
 					idRight = -1;
 					inRightTouch = false;
 					rightBound.position = defautPositionRight;
@@ -89,7 +88,7 @@ public class Joystick : MonoBehaviour {
 				}
 			}
 			
-			if(inRightTouch && idRight == i)
+			if(inRightTouch && idRight == Input.touches[i].fingerId)
 			{
 				rightAnalog.position = gameCamera.camera.ScreenToWorldPoint(new Vector3(Input.touches[i].position.x, Input.touches[i].position.y, 10));
 				if((rightAnalog.position - rightBound.position).magnitude > 1.73f){
@@ -111,7 +110,7 @@ public class Joystick : MonoBehaviour {
 
 					this.rActive = true;
 
-					idLeft = i;
+					idLeft = Input.touches[i].fingerId;
 					inLeftTouch = true;
 					leftBound.position = gameCamera.camera.ScreenToWorldPoint(new Vector3(Input.touches[i].position.x, Input.touches[i].position.y, 10));
 					touchPositionLeft = Input.touches[i].position;
@@ -119,9 +118,7 @@ public class Joystick : MonoBehaviour {
 			}
 			
 			if(Input.touches[i].phase == TouchPhase.Ended){
-				Vector2 rightTouchT = new Vector2(Input.touches[i].position.x / Screen.width, Input.touches[i].position.y / Screen.height);
-
-				if(rightTouchT.x > 0.5f){
+				if(idLeft == Input.touches[i].fingerId){
 
 					this.rActive = false;
 					this.rReleased = true;
@@ -136,14 +133,14 @@ public class Joystick : MonoBehaviour {
 				}
 			}
 			
-			if(inLeftTouch && idLeft == i)
+			if(inLeftTouch && idLeft == Input.touches[i].fingerId)
 			{
 
 				leftAnalog.position = gameCamera.camera.ScreenToWorldPoint(new Vector3(Input.touches[i].position.x, Input.touches[i].position.y, 10));
 			}
 		}
 
-		data = "" + dir.x + "," + dir.y + ":" + rActive + ":" + rReleased + ":" + "";
+		data = "" + dir.x.ToString(CultureInfo.InvariantCulture) + "," + dir.y.ToString(CultureInfo.InvariantCulture) + ":" + rActive + ":" + rReleased + ":" + "";
 
 		print(data);
 		

@@ -64,6 +64,15 @@ public class NetworkManager : MonoBehaviour
 		}
 	}
 	
+	void OnMasterServerEvent(MasterServerEvent msEvent)
+	{
+		if (msEvent == MasterServerEvent.HostListReceived)
+		{
+			isRefreshingHostList = false;
+			hostList = MasterServer.PollHostList();
+		}
+	}
+	
 	private void RefreshHostList()
 	{
 		if (!isRefreshingHostList)

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 public class Player : MonoBehaviour {
 	
@@ -37,7 +38,7 @@ public class Player : MonoBehaviour {
 		st += networkView.viewID.owner;
 		
 		if(networkView.isMine)
-			networkView.RPC("ReceiveData", RPCMode.OthersBuffered, st);
+			networkView.RPC("ReceiveData", RPCMode.Others, st);
 	}
 	
 	[RPC]
@@ -49,7 +50,7 @@ public class Player : MonoBehaviour {
 			
 			//Move
 			string[] vetor = arrPacote[0].Split(',');
-			dir = new Vector2(float.Parse(vetor[0]), float.Parse(vetor[1]));
+			dir = new Vector2(float.Parse(vetor[0], CultureInfo.InvariantCulture), float.Parse(vetor[1], CultureInfo.InvariantCulture));
 			
 			//Aim
 			aim = arrPacote[1] == "True" ? true:false;
