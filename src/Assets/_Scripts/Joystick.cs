@@ -66,9 +66,9 @@ public class Joystick : MonoBehaviour {
 
 		for(int i = 0; i < Input.touchCount; i++){
 			if(Input.touches[i].phase == TouchPhase.Began){
-				Vector3 leftTouch = new Vector3(Input.touches[i].position.x / Screen.width, Input.touches[i].position.y / Screen.height);
+				Vector3 viewportTouch = new Vector3(Input.touches[i].position.x / Screen.width, Input.touches[i].position.y / Screen.height);
 				
-				if(leftTouch.x < 0.5f){
+				if(viewportTouch.x < 0.5f){
 						
 					idRight = Input.touches[i].fingerId;
 					inRightTouch = true;
@@ -104,9 +104,9 @@ public class Joystick : MonoBehaviour {
 			
 			
 			if(Input.touches[i].phase == TouchPhase.Began){
-				Vector3 rightTouchT = new Vector3(Input.touches[i].position.x / Screen.width, Input.touches[i].position.y / Screen.height);
+				Vector3 viewportTouch = new Vector3(Input.touches[i].position.x / Screen.width, Input.touches[i].position.y / Screen.height);
 
-				if(rightTouchT.x > 0.5f){
+				if(viewportTouch.x > 0.5f){
 
 					this.rActive = true;
 
