@@ -140,11 +140,11 @@ public class Joystick : MonoBehaviour {
 			}
 		}
 
-		data = "" + dir.x.ToString(CultureInfo.InvariantCulture) + "," + dir.y.ToString(CultureInfo.InvariantCulture) + ":" + rActive + ":" + rReleased + ":" + "";
+		data = dir.x.ToString(CultureInfo.InvariantCulture) + "," + dir.y.ToString(CultureInfo.InvariantCulture) + ":" + rActive + ":" + rReleased + ":";
 
 		print(data);
 		
-		debug.GetComponent<TextMesh>().text = "" + data + ""; 
+		debug.text = data;
 	}
 
 
