@@ -20,7 +20,7 @@ public class Player : MonoBehaviour {
 		
 		GameObject a = Instantiate(player, new Vector3(6f, 1f, 4f), Quaternion.identity) as GameObject;
 		a.transform.parent = gameManagerPlayers.transform;
-		a.GetComponent<PlayerController>().networkPlayer = transform.GetComponent<Player>();
+		a.GetComponent<PlayerController>().networkPlayer = this;
 		
 		transform.parent = networkPlayers.transform;
 		
@@ -53,10 +53,10 @@ public class Player : MonoBehaviour {
 			dir = new Vector2(float.Parse(vetor[0], CultureInfo.InvariantCulture), float.Parse(vetor[1], CultureInfo.InvariantCulture));
 			
 			//Aim
-			aim = arrPacote[1] == "True" ? true:false;
+			aim = arrPacote[1] == "True";
 			
 			//Shoot
-			shot = arrPacote[2] == "True" ? true:false;
+			shot = arrPacote[2] == "True";
 
 		}
 		
