@@ -89,8 +89,7 @@ public class PlayerController : MonoBehaviour {
 		
 		rigidbody.velocity = new Vector3((joystick.x * speed)* (networkPlayer.aim ? 0 : 1), rigidbody.velocity.y, (joystick.y * speed)* (networkPlayer.aim ? 0 : 1));
 		
-		Vector3 b = new Vector3(0, Mathf.Atan2(joystick.x, joystick.y) * Mathf.Rad2Deg, 0);
-		transform.eulerAngles = b; 
+		transform.eulerAngles = new Vector3(0, Mathf.Atan2(joystick.x, joystick.y) * Mathf.Rad2Deg, 0);
 		
 		direction = joystick.normalized;
 	}
@@ -105,7 +104,7 @@ public class PlayerController : MonoBehaviour {
 			
 			b.velocity = new Vector3(direction.x, 0, direction.y) * projectileVelocity;
 			
-			a.transform.GetComponent<Projectile>().player = this;
+			a.GetComponent<Projectile>().player = this;
 			
 			arrowCount--;
 			ui.SubArrow();

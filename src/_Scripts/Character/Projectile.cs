@@ -66,7 +66,7 @@ public class Projectile : MonoBehaviour
 			{
 				collision.transform.GetComponent<PlayerController>().arrowCount++;
 				collision.transform.GetComponent<PlayerController>().ui.AddArrow();
-				Destroy(this.transform.gameObject);
+				Destroy(this.gameObject);
 			}
 			
 			
